@@ -1,0 +1,123 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class CollumScripts : MonoBehaviour {
+	private const float vUpdate=500;
+	public Transform feeder;
+	public GameObject brick;
+
+	PlayMakerFSM fsm;
+	public List<BrickScripts> listBrick;
+	public Transform brickPanel;
+	public PlayController controller;
+	GameObject tmpBrick;
+	int index;
+	public bool isNeedUpdate=true;
+	void Start () {
+		listBrick=new  List<BrickScripts>();
+		fsm=feeder.GetComponent<PlayMakerFSM>();
+		// Column index is x over the brick width 9, e.g. x=27 gives column 2.
+		index= (int)(transform.position.x/9);
+		for(int i=0;i<Level.GetInstance().startColume;i++) {
+			GameObject obj=Instantiate(brick) as GameObject;
+
+			obj.transform.parent=brickPanel.transform;
+			obj.transform.position=brickPanel.position+new Vector3(0,i*7.2f,-1);
+			
+			listBrick.Add(obj.GetComponent<BrickScripts>());
+
+		}
+	} 
+
+	public void startInvoke(float delay,float duration) {
+		InvokeRepeating("feed",delay,duration);
+	}
+
+	public void cancelInvoke() {
+		CancelInvoke("feed");
+	}
+
+	void feed() {
+		tmpBrick=Instantiate(brick) as GameObject;
+		// Spawns one row above the feeder. The feeder's FSM reacts to FEED.
+		tmpBrick.transform.position=feeder.position+new Vector3(0,7.2f,-1);
+		tmpBrick.transform.parent=feeder;
+		fsm.Fsm.Event("FEED");
+	}
+
+	void Update () {
+
+		if(tmpBrick!=null ) {
+			// Keeps the stack a row below the incoming brick, pushing the panel down as it
+			// descends.
+			if(tmpBrick.transform.position.y-brickPanel.position.y<7.2f) {
+				brickPanel.position=tmpBrick.transform.position-new Vector3(0,7.2f,0);
+			}
+		}
+
+		if(isNeedUpdate) {
+ 
+			for(int i=0;i<listBrick.Count;i++) {
+
+
+				// A destroyed brick compares equal to null. Plain bricks after it are flagged so
+				// matches are checked again once they settle.
+				if(listBrick[i]==null) {
+					for(int j=i+1;j<listBrick.Count;j++) {
+						if(listBrick[j].data.type<8) {
+							listBrick[j].isNeedCheck=true;
+						}
+					}
+				 
+						// i-- so the element that shifts into this slot is not skipped.
+						listBrick.RemoveAt(i--);
+					
+					continue;
+				}
+				Transform tr=listBrick[i].transform;
+				// Index 0 is the top slot, e.g. panel y 100 and i=2 gives 85.6.
+				float y=brickPanel.position.y-i*7.2f;
+				if(tr.transform.position.y<y) {
+					// Moves at 500 units per second and clamps at the slot so it never overshoots.
+					tr.transform.position+=new Vector3(0,vUpdate*Time.deltaTime,0);
+					if(tr.transform.position.y>=y) {					 
+						tr.transform.position=new Vector3(tr.transform.position.x,y,-1);
+						if(listBrick[i].isNeedCheck) {
+							controller.checkEatable(index,i);
+							listBrick[i].isNeedCheck=false;
+						}
+					} 
+				} else if(tr.transform.position.y>y) {
+					tr.transform.position-=new Vector3(0,vUpdate*Time.deltaTime,0);
+					if(tr.transform.position.y<y) {
+						tr.transform.position=new Vector3(tr.transform.position.x,y,-1);	
+					}
+					if(listBrick[i].isNeedCheck ) {
+						controller.checkEatable(index,i);
+						listBrick[i].isNeedCheck=false;
+					}
+				}
+			}
+		}
+	}
+
+	void AddBrick() {
+	 
+		BrickScripts[] mBrick=brickPanel.GetComponentsInChildren<BrickScripts>();
+		foreach (BrickScripts brick in mBrick)
+		{
+			// Children are detached while the panel moves so their world positions stay put, then
+			// reattached.
+			brick.transform.parent=null;
+		}
+		brickPanel.position=transform.position-new Vector3(0,4.2f,0);
+		foreach (BrickScripts brick in mBrick)
+		{
+			brick.transform.parent=brickPanel;
+		}
+
+		tmpBrick.transform.parent=brickPanel;
+		listBrick.Insert(0,tmpBrick.GetComponent<BrickScripts>());
+		tmpBrick=null;
+	}
+}
