@@ -13,7 +13,11 @@ public class SoundController : MonoBehaviour {
 		isSound = System.Convert.ToBoolean(tmp);
 		this.audio.loop = true;
 		this.audio.clip = menu;
-		this.audio.Play();
+		if (isSound) {
+			this.audio.Play();
+		} else {
+			this.GetComponent<UISprite>().spriteName = "Sound Off";
+		}
 	}
 	public void Click() {
 		isSound = !isSound;
