@@ -297,7 +297,13 @@ namespace UnityEngine {
 			public float repeatRate;
 		}
 
+		// Unloads the scene that is playing: what is active is destroyed, the rest dropped.
 		public static void Reset() {
+			foreach(GameObject gameObject in GameObject.all.ToArray()) {
+				if(gameObject.transform.parent==null && gameObject.activeInHierarchy) {
+					Object.DestroyImmediate(gameObject);
+				}
+			}
 			GameObject.all.Clear();
 			invokes.Clear();
 			played.Clear();
