@@ -79,7 +79,7 @@ static class Program {
 		GameObject popup=GameObject.Find("Popup");
 		if(popup!=null) {
 			ConfirmPopup confirm=popup.GetComponent<ConfirmPopup>();
-			Console.WriteLine("popup: "+confirm.title.text+" / "+confirm.message.text+" / [yes: "+confirm.yesLabel.text+"] [no: Menu]");
+			Console.WriteLine("popup: "+confirm.title.text+" / "+confirm.message.text+" / [yes: "+confirm.yesLabel.text+"] [no]");
 		}
 		if(Engine.played.Count>0) {
 			Console.WriteLine("sounds: "+string.Join(" ", Engine.played));
