@@ -261,7 +261,6 @@ public class PlayController : MonoBehaviour {
 			if (type >= 8) {
 				BrickScripts brick =  listCol[index].listBrick[listCol[index].listBrick.Count - 1];
 				pickUpList.Insert(0, brick);
-				brick.transform.parent = null;
 			} else {
 				// Walks down from the top brick and collects the run of same-type bricks that are
 				// not already destroyed. Inserting at 0 keeps them in column order.

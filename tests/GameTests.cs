@@ -316,6 +316,7 @@ public class GameTests {
 		EasyTouch.On_TouchStart(Finger(0, 50));
 		Assert.Empty(game.pickUpList);
 		Assert.Equal(4, Count(game, 0));
+		Assert.Same(game.listCol[0].brickPanel, game.listCol[0].listBrick[3].transform.parent);
 		EasyTouch.On_TouchUp(Finger(0, 50));
 		EasyTouch.On_TouchStart(Finger(0, game.listCol[0].listBrick[3].transform.position.y-1));
 		Assert.Single(game.pickUpList);
