@@ -89,12 +89,12 @@ public class CollumScripts : MonoBehaviour {
 					} 
 				} else if(tr.transform.position.y>y) {
 					tr.transform.position-=new Vector3(0,vUpdate*Time.deltaTime,0);
-					if(tr.transform.position.y<y) {
+					if(tr.transform.position.y<=y) {
 						tr.transform.position=new Vector3(tr.transform.position.x,y,-1);	
-					}
-					if(listBrick[i].isNeedCheck ) {
-						controller.checkEatable(index,i);
-						listBrick[i].isNeedCheck=false;
+						if(listBrick[i].isNeedCheck ) {
+							controller.checkEatable(index,i);
+							listBrick[i].isNeedCheck=false;
+						}
 					}
 				}
 			}

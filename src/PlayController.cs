@@ -111,9 +111,9 @@ public class PlayController : MonoBehaviour {
 			}
 			
             // A column loses once its last brick sinks below endPos plus 3.6, which is half a
-            // brick height. The loop breaks after the first losing column, so only one popup is
-            // shown.
-            for (int i = 0; i < listCol.Length; i++) {
+            // brick height. The loop runs only while no ending was shown this frame and breaks
+            // after the first losing column, so only one popup is shown.
+            for (int i = 0; i < listCol.Length && level.state == 1; i++) {
                 if (listCol[i].listBrick.Count == 0)
                     continue;
                 if (listCol[i].listBrick[listCol[i].listBrick.Count - 1] !=null)
