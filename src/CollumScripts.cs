@@ -17,12 +17,12 @@ public class CollumScripts : MonoBehaviour {
 		listBrick=new  List<BrickScripts>();
 		fsm=feeder.GetComponent<PlayMakerFSM>();
 		// Column index is x over the brick width 9, e.g. x=27 gives column 2.
-		index= (int)(transform.position.x/9);
+		index= (int)(transform.position.x/Brick.WIDTH);
 		for(int i=0;i<Level.GetInstance().startColume;i++) {
 			GameObject obj=Instantiate(brick) as GameObject;
 
 			obj.transform.parent=brickPanel.transform;
-			obj.transform.position=brickPanel.position+new Vector3(0,i*7.2f,-1);
+			obj.transform.position=brickPanel.position+new Vector3(0,i*Brick.HEIGHT,-1);
 			
 			listBrick.Add(obj.GetComponent<BrickScripts>());
 
@@ -40,7 +40,7 @@ public class CollumScripts : MonoBehaviour {
 	void feed() {
 		tmpBrick=Instantiate(brick) as GameObject;
 		// Spawns one row above the feeder. The feeder's FSM reacts to FEED.
-		tmpBrick.transform.position=feeder.position+new Vector3(0,7.2f,-1);
+		tmpBrick.transform.position=feeder.position+new Vector3(0,Brick.HEIGHT,-1);
 		tmpBrick.transform.parent=feeder;
 		fsm.Fsm.Event("FEED");
 	}
@@ -50,8 +50,8 @@ public class CollumScripts : MonoBehaviour {
 		if(tmpBrick!=null ) {
 			// Keeps the stack a row below the incoming brick, pushing the panel down as it
 			// descends.
-			if(tmpBrick.transform.position.y-brickPanel.position.y<7.2f) {
-				brickPanel.position=tmpBrick.transform.position-new Vector3(0,7.2f,0);
+			if(tmpBrick.transform.position.y-brickPanel.position.y<Brick.HEIGHT) {
+				brickPanel.position=tmpBrick.transform.position-new Vector3(0,Brick.HEIGHT,0);
 			}
 		}
 
@@ -76,7 +76,7 @@ public class CollumScripts : MonoBehaviour {
 				}
 				Transform tr=listBrick[i].transform;
 				// Index 0 is the top slot, e.g. panel y 100 and i=2 gives 85.6.
-				float y=brickPanel.position.y-i*7.2f;
+				float y=brickPanel.position.y-i*Brick.HEIGHT;
 				if(tr.transform.position.y<y) {
 					// Moves at 500 units per second and clamps at the slot so it never overshoots.
 					tr.transform.position+=new Vector3(0,vUpdate*Time.deltaTime,0);

@@ -45,11 +45,11 @@ public class PlayController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// State 1 marks play as running. Input and CheckGameState do nothing in any other state.
+	/// PLAY marks play as running. Input and CheckGameState do nothing in any other state.
 	/// </summary>
 	void startGame() {
 		int colTypeNum = 2;
-		Level.GetInstance().state = 1;
+		Level.GetInstance().state = Level.PLAY;
 		if (Level.GetInstance().pushMode == 0) {
 			        
 			for (int i = 0; i < listCol.Length; i++) {
@@ -76,13 +76,13 @@ public class PlayController : MonoBehaviour {
 	
 	/// <summary>
 	/// Checks for the win condition first, then checks each column for a loss. Every ending sets
-	/// state 2, stops all column timers and shows a popup, whose buttons call Victory, GameOver,
+	/// POPUP, stops all column timers and shows a popup, whose buttons call Victory, GameOver,
 	/// BackMenu or Continue by name.
 	/// </summary>
 	void CheckGameState() {
 		Level level = Level.GetInstance();
-		if (level.state == 1) {
-			if (Level.mode == 0) {
+		if (level.state == Level.PLAY) {
+			if (Level.mode == Level.LEVEL_MODE) {
 				if (level.targetBrick <= 0) {
 					//save level
 					Level.GetInstance().saveLevelMode(Level.GetInstance().levelNumber + 1);
@@ -90,7 +90,7 @@ public class PlayController : MonoBehaviour {
 					for (int i = 0; i < listCol.Length; i++) {
 						listCol[i].cancelInvoke();    
 					}
-					level.state = 2;
+					level.state = Level.POPUP;
 					GameObject tmp = Instantiate(popup) as GameObject;
 					AudioSource.PlayClipAtPoint(sound_win, this.transform.position);
 
@@ -103,7 +103,7 @@ public class PlayController : MonoBehaviour {
 					for (int i = 0; i < listCol.Length; i++) {
 						listCol[i].cancelInvoke();    
 					}
-					level.state = 2;
+					level.state = Level.POPUP;
 					GameObject tmp = Instantiate(popup) as GameObject;
 					AudioSource.PlayClipAtPoint(sound_win, this.transform.position);
 					tmp.GetComponent<ConfirmPopup>().init(gameObject, "GameOver", "BackMenu", "Time up!", "Do you want to try again?", "Replay");
@@ -113,16 +113,16 @@ public class PlayController : MonoBehaviour {
             // A column loses once its last brick sinks below endPos plus 3.6, which is half a
             // brick height. The loop runs only while no ending was shown this frame and breaks
             // after the first losing column, so only one popup is shown.
-            for (int i = 0; i < listCol.Length && level.state == 1; i++) {
+            for (int i = 0; i < listCol.Length && level.state == Level.PLAY; i++) {
                 if (listCol[i].listBrick.Count == 0)
                     continue;
                 if (listCol[i].listBrick[listCol[i].listBrick.Count - 1] !=null)
                     if (listCol[i].listBrick[listCol[i].listBrick.Count - 1].transform.position.y < (endPos.position.y + 3.6f)) {
                         // Level mode saves the current level number again, so the player replays
                         // the same level.
-                        if (Level.mode == 0)
+                        if (Level.mode == Level.LEVEL_MODE)
                             Level.GetInstance().saveLevelMode(Level.GetInstance().levelNumber);
-                        level.state = 2;
+                        level.state = Level.POPUP;
                         for (int j = 0; j < listCol.Length; j++) {
                             listCol[j].cancelInvoke();    
                         }
@@ -143,7 +143,7 @@ public class PlayController : MonoBehaviour {
 		GameObject panel = transform.parent.gameObject;
 		transform.parent = null;
 		panel.GetComponent<DetroyInAction>().destroy();
-		if (Level.mode == 0)
+		if (Level.mode == Level.LEVEL_MODE)
 			Level.GetInstance().initLevel(Level.GetInstance().levelNumber);
 		else 
 			Level.GetInstance().initGame();
@@ -151,7 +151,7 @@ public class PlayController : MonoBehaviour {
 		DestroyImmediate(this.gameObject);
 	}
 	void Victory() {
-		if (Level.mode == 0) {
+		if (Level.mode == Level.LEVEL_MODE) {
 			GameObject panel = transform.parent.gameObject;
 			transform.parent = null;
 			panel.GetComponent<DetroyInAction>().destroy();
@@ -185,7 +185,7 @@ public class PlayController : MonoBehaviour {
 		// Opens the pause popup only while play is running and play is not already paused. Setting
 		// timeScale to 0 also freezes Time.deltaTime, which stops the brick movement and the tint
 		// pulse.
-		if (Input.GetKey(KeyCode.Escape) && !isPause && Level.GetInstance().state == 1) {
+		if (Input.GetKey(KeyCode.Escape) && !isPause && Level.GetInstance().state == Level.PLAY) {
 			GameObject tmp = Instantiate(popup) as GameObject;
 			tmp.GetComponent<ConfirmPopup>().init(gameObject, "Continue", "BackMenu", "Pause", "Do you want to continue?", "Continue");
 			Time.timeScale = 0f;
@@ -198,7 +198,7 @@ public class PlayController : MonoBehaviour {
 
 			// Stacks the carried bricks above the touch point, one brick height (7.2) apart. The
 			// last brick in the list sits closest to the finger.
-			move(pickUpList[i].transform, new Vector2(mousePos.x, mousePos.y + 7.2f * (pickUpList.Count - i)));
+			move(pickUpList[i].transform, new Vector2(mousePos.x, mousePos.y + Brick.HEIGHT * (pickUpList.Count - i)));
 
 				tk2dSprite tmpSprite = pickUpList[i].transform.GetComponent<tk2dSprite>();
 				// The tint oscillates between red values of about 0.5 and 1, at one unit per
@@ -221,7 +221,7 @@ public class PlayController : MonoBehaviour {
 		EasyTouch.On_Swipe += On_Swipe;
 		GameObject tmp = Instantiate(startLv) as GameObject;
 		tmp.transform.position = new Vector3(36, 64, -10);
-		if (Level.mode == 0) {
+		if (Level.mode == Level.LEVEL_MODE) {
 			tmp.GetComponent<EffectManager>().Text = "Level " + Level.GetInstance().levelNumber;
 		} else {
 			tmp.GetComponent<EffectManager>().Text = "Start";
@@ -252,7 +252,7 @@ public class PlayController : MonoBehaviour {
 			isPress = true;
 		} else
 			return;
-		int index = (int)(gesture.GetTouchToWordlPoint(0).x/9f);
+		int index = (int)(gesture.GetTouchToWordlPoint(0).x/Brick.WIDTH);
 		mousePos = gesture.GetTouchToWordlPoint(0);
 		curIndex = index;
 		if (listCol[index].listBrick.Count > 0) {
@@ -276,7 +276,7 @@ public class PlayController : MonoBehaviour {
 		// and within 4.5, which is half a column, to either side. Otherwise nothing is taken.
 		bool success = false;
 		for (int i = 0; i < pickUpList.Count; i++) {
-			if (pickUpList[i].transform.position.y - mousePos.y <= 7.2f) {
+			if (pickUpList[i].transform.position.y - mousePos.y <= Brick.HEIGHT) {
 				if (pickUpList[i].transform.position.y - mousePos.y >= 0) {
 					if (Mathf.Abs(pickUpList[i].transform.position.x - mousePos.x) <= 4.5f) {
 						success = true;
@@ -301,7 +301,7 @@ public class PlayController : MonoBehaviour {
 	
 	public void On_TouchUp(Gesture gesture) {
 		isPress = false;
-		int index = (int)(gesture.GetTouchToWordlPoint(0).x/9f);
+		int index = (int)(gesture.GetTouchToWordlPoint(0).x/Brick.WIDTH);
 		
 		curIndex = index;
 		// The paired i-- and i++ keep i at 0. Each pass moves the head brick and then removes it,
@@ -311,7 +311,7 @@ public class PlayController : MonoBehaviour {
 			listCol[curIndex].listBrick.Add(pickUpList[i]);
 			// Snaps the brick to the centre of the target column (index*9 + 4.5), keeping its
 			// height. isNeedCheck queues the brick for a match check.
-			pickUpList[i].transform.position = new Vector3(curIndex*9f + 4.5f, pickUpList[i].transform.position.y, pickUpList[i].transform.position.z);
+			pickUpList[i].transform.position = new Vector3(curIndex*Brick.WIDTH + 4.5f, pickUpList[i].transform.position.y, pickUpList[i].transform.position.z);
 			pickUpList[i].transform.GetComponent<tk2dSprite>().color = new Color(1, 1, 1);
 			pickUpList[i].isNeedCheck = true;
 			pickUpList.RemoveAt(i);
@@ -325,13 +325,13 @@ public class PlayController : MonoBehaviour {
 		// type 10 clears its row. Ordinary bricks clear only in connected groups of four or more.
 		if (listCol[indexCol].listBrick[indexBrick].data.type >= 8) {
 			listCol[indexCol].listBrick[indexBrick].destruct();
-			if (listCol[indexCol].listBrick[indexBrick].data.type == 9) {
+			if (listCol[indexCol].listBrick[indexBrick].data.type == Brick.BOOM) {
 				Boom(indexCol, indexBrick);
-			} else if (listCol[indexCol].listBrick[indexBrick].data.type == 11) {
+			} else if (listCol[indexCol].listBrick[indexBrick].data.type == Brick.ACROSS) {
 				Across(indexCol, indexBrick);
 			}
 			
-			if (listCol[indexCol].listBrick[indexBrick].data.type == 10) {
+			if (listCol[indexCol].listBrick[indexBrick].data.type == Brick.CROSS) {
 				Cross(indexCol, indexBrick);
 			}
 			return;
@@ -354,7 +354,7 @@ public class PlayController : MonoBehaviour {
 	//end input
 	
 	void On_Swipe(Gesture gesture) {
-		int index = (int)(gesture.GetTouchToWordlPoint(0).x/9f);
+		int index = (int)(gesture.GetTouchToWordlPoint(0).x/Brick.WIDTH);
 		mousePos = gesture.GetTouchToWordlPoint(0);
 		if (curIndex != index) {
 			curIndex = index;
@@ -464,14 +464,14 @@ public class PlayController : MonoBehaviour {
 					continue;
 				if (listCol[j].listBrick[k].data.type < 8) {
 					listCol[j].listBrick[k].destruct();	
-				} else if (listCol[j].listBrick[k].data.type == 9) {
+				} else if (listCol[j].listBrick[k].data.type == Brick.BOOM) {
 					Boom(j, k);		
 				    listCol[j].listBrick[k].destruct();
-				} else if (listCol[j].listBrick[k].data.type == 11) {
+				} else if (listCol[j].listBrick[k].data.type == Brick.ACROSS) {
 					Across(j, k);
 					listCol[j].listBrick[k].destruct();
 				
-				} else if (listCol[j].listBrick[k].data.type == 10) {
+				} else if (listCol[j].listBrick[k].data.type == Brick.CROSS) {
 					Cross(j, k);
 					listCol[j].listBrick[k].destruct();
 				}
@@ -488,15 +488,15 @@ public class PlayController : MonoBehaviour {
 				continue;
 			if (listCol[indexCol].listBrick[i].data.type < 8) {
 				listCol[indexCol].listBrick[i].thunder();
-			} else if (listCol[indexCol].listBrick[i].data.type == 9) {
+			} else if (listCol[indexCol].listBrick[i].data.type == Brick.BOOM) {
 				listCol[indexCol].listBrick[i].destruct();
 				Boom (indexCol, i);
 				
-			} else if (listCol[indexCol].listBrick[i].data.type == 11) {
+			} else if (listCol[indexCol].listBrick[i].data.type == Brick.ACROSS) {
 				listCol[indexCol].listBrick[i].destruct();
 				Across (indexCol, i);
 				
-			} else if (listCol[indexCol].listBrick[i].data.type == 10) {
+			} else if (listCol[indexCol].listBrick[i].data.type == Brick.CROSS) {
 				listCol[indexCol].listBrick[i].destruct();
 				Cross (indexCol, i);
 							
@@ -518,15 +518,15 @@ public class PlayController : MonoBehaviour {
 				continue;
 			if (listCol[i].listBrick[indexBrick].data.type < 8) {
 				listCol[i].listBrick[indexBrick].thunder1();
-			} else if (listCol[i].listBrick[indexBrick].data.type == 9) {
+			} else if (listCol[i].listBrick[indexBrick].data.type == Brick.BOOM) {
 				listCol[i].listBrick[indexBrick].destruct();
 				Boom (i, indexBrick);
 				
-			} else if (listCol[i].listBrick[indexBrick].data.type == 11) {
+			} else if (listCol[i].listBrick[indexBrick].data.type == Brick.ACROSS) {
 				listCol[i].listBrick[indexBrick].destruct();
 				Across (i, indexBrick);
 				
-			} else  if (listCol[i].listBrick[indexBrick].data.type == 10) {
+			} else  if (listCol[i].listBrick[indexBrick].data.type == Brick.CROSS) {
 				listCol[i].listBrick[indexBrick].destruct();
 				Cross (i, indexBrick);
 				
