@@ -10,7 +10,7 @@ public class CollumScripts : MonoBehaviour {
 	public List<BrickScripts> listBrick;
 	public Transform brickPanel;
 	public PlayController controller;
-	GameObject tmpBrick;
+	GameObject incomingBrick;
 	int index;
 	public bool isNeedUpdate=true;
 	void Start () {
@@ -38,20 +38,20 @@ public class CollumScripts : MonoBehaviour {
 	}
 
 	void feed() {
-		tmpBrick=Instantiate(brick) as GameObject;
+		incomingBrick=Instantiate(brick) as GameObject;
 		// Spawns one row above the feeder. The feeder's FSM reacts to FEED.
-		tmpBrick.transform.position=feeder.position+new Vector3(0,Brick.HEIGHT,-1);
-		tmpBrick.transform.parent=feeder;
+		incomingBrick.transform.position=feeder.position+new Vector3(0,Brick.HEIGHT,-1);
+		incomingBrick.transform.parent=feeder;
 		fsm.Fsm.Event("FEED");
 	}
 
 	void Update () {
 
-		if(tmpBrick!=null ) {
+		if(incomingBrick!=null ) {
 			// Keeps the stack a row below the incoming brick, pushing the panel down as it
 			// descends.
-			if(tmpBrick.transform.position.y-brickPanel.position.y<Brick.HEIGHT) {
-				brickPanel.position=tmpBrick.transform.position-new Vector3(0,Brick.HEIGHT,0);
+			if(incomingBrick.transform.position.y-brickPanel.position.y<Brick.HEIGHT) {
+				brickPanel.position=incomingBrick.transform.position-new Vector3(0,Brick.HEIGHT,0);
 			}
 		}
 
@@ -116,8 +116,8 @@ public class CollumScripts : MonoBehaviour {
 			brick.transform.parent=brickPanel;
 		}
 
-		tmpBrick.transform.parent=brickPanel;
-		listBrick.Insert(0,tmpBrick.GetComponent<BrickScripts>());
-		tmpBrick=null;
+		incomingBrick.transform.parent=brickPanel;
+		listBrick.Insert(0,incomingBrick.GetComponent<BrickScripts>());
+		incomingBrick=null;
 	}
 }

@@ -17,7 +17,7 @@ public class PlayController : MonoBehaviour {
 	public System.Collections.Generic.List<BrickScripts> pickUpList;
 	public Transform endPos;
 
-	System.Collections.Generic.List<BrickScripts> tmpList;
+	System.Collections.Generic.List<BrickScripts> matchList;
 
 	private enum Direction {UP=0, DOWN=1, LEFT=2, RIGHT=3, NONE=4};
 	
@@ -25,7 +25,7 @@ public class PlayController : MonoBehaviour {
 	/// The direction (+1 or -1) of the pulsing tint on picked-up bricks. It is shared by every
 	/// brick in pickUpList, so they all fade together.
 	/// </summary>
-	int tmpDirection = 1;
+	int tintDirection = 1;
 	private int curIndex;
 	private float vMove = 200f;
 	private Vector2 mousePos;
@@ -38,7 +38,7 @@ public class PlayController : MonoBehaviour {
 	
 	void Start() {
 		pickUpList = new System.Collections.Generic.List<BrickScripts>();
-		tmpList = new System.Collections.Generic.List<BrickScripts>();
+		matchList = new System.Collections.Generic.List<BrickScripts>();
 		// Waits 6 s before columns start rising, which leaves time for the start-level banner
 		// created in OnEnable.
 		Invoke("startGame", 6f);
@@ -48,19 +48,19 @@ public class PlayController : MonoBehaviour {
 	/// PLAY marks play as running. Input and CheckGameState do nothing in any other state.
 	/// </summary>
 	void startGame() {
-		int colTypeNum = 2;
+		int feedInterval = 2;
 		Level.GetInstance().state = Level.PLAY;
 		if (Level.GetInstance().pushMode == 0) {
 			        
 			for (int i = 0; i < listCol.Length; i++) {
-				listCol[i].startInvoke(1f, colTypeNum);    
+				listCol[i].startInvoke(1f, feedInterval);    
 			}
 		} else if (Level.GetInstance().pushMode == 1) {
 			for (int i = 0; i < listCol.Length; i++) {
 				if (i % 2 == 0) {
-					listCol[i].startInvoke(1f, colTypeNum);
+					listCol[i].startInvoke(1f, feedInterval);
 				} else {
-					listCol[i].startInvoke(3.5f, colTypeNum);
+					listCol[i].startInvoke(3.5f, feedInterval);
 				}
 			}
         } else if (Level.GetInstance().pushMode == 2) {
@@ -68,8 +68,8 @@ public class PlayController : MonoBehaviour {
             // 0/7, 1/6, 2/5 and 3/4, with delays of 1, 2.25, 3.5 and 4.75 s. This indexing assumes
             // exactly 8 columns.
             for (int i = 0; i < 4; i++) {
-                listCol[i].startInvoke(1 + i * 1.25f, colTypeNum);
-                listCol[7 -i].startInvoke(1 + i * 1.25f, colTypeNum);
+                listCol[i].startInvoke(1 + i * 1.25f, feedInterval);
+                listCol[7 -i].startInvoke(1 + i * 1.25f, feedInterval);
             }
         }
 	}
@@ -204,11 +204,11 @@ public class PlayController : MonoBehaviour {
 				// The tint oscillates between red values of about 0.5 and 1, at one unit per
 				// second.
 				if (tmpSprite.color.r >=1f) {
-					tmpDirection = -1;
+					tintDirection = -1;
 				} else if (tmpSprite.color.r < 0.5f) {
-					tmpDirection = 1;
+					tintDirection = 1;
 				}
-				tmpSprite.color = new Color(tmpSprite.color.r + tmpDirection * Time.deltaTime, tmpSprite.color.g + tmpDirection * Time.deltaTime, tmpSprite.color.b + tmpDirection * Time.deltaTime);
+				tmpSprite.color = new Color(tmpSprite.color.r + tintDirection * Time.deltaTime, tmpSprite.color.g + tintDirection * Time.deltaTime, tmpSprite.color.b + tintDirection * Time.deltaTime);
 			}
 		}
 		
@@ -338,17 +338,17 @@ public class PlayController : MonoBehaviour {
 		} else {
 			
 			checkBricks(indexCol, indexBrick);
-			if (tmpList.Count >= 4) {
-				for (int i = 0; i < tmpList.Count; i ++) {
-					tmpList[i].destruct();	
+			if (matchList.Count >= 4) {
+				for (int i = 0; i < matchList.Count; i ++) {
+					matchList[i].destruct();	
 				}
 				
 				scr = GameObject.Find("Progress").GetComponent<ProgressScript>();
 				scr.addBonus();
 			}
 		}
-		// tmpList is reused by every check, so it must be emptied before the next flood fill.
-		tmpList.Clear();
+		// matchList is reused by every check, so it must be emptied before the next flood fill.
+		matchList.Clear();
 	}
 
 	//end input
@@ -411,7 +411,7 @@ public class PlayController : MonoBehaviour {
 	private void checkBricks(int indexCol, int indexBrick) {
 		BrickScripts cur = getBrick(indexCol , indexBrick, Direction.NONE);
 		cur.data.isCheck = true;
-		tmpList.Add(cur);
+		matchList.Add(cur);
 		
 		BrickScripts left = getBrick(indexCol, indexBrick, Direction.LEFT);
 		if (left != null && !left.data.isCheck && left.data.type == cur.data.type) {
@@ -442,8 +442,8 @@ public class PlayController : MonoBehaviour {
 			return;
 		}
 		Vector2 moveVec = pos - new Vector2(aTrans.position.x, aTrans.position.y);
-		float tmp2 = Mathf.Sqrt(moveVec.x*moveVec.x + moveVec.y*moveVec.y);
-		Vector2 moveVector = new Vector2(moveVec.x/tmp2, moveVec.y/tmp2);
+		float distance = Mathf.Sqrt(moveVec.x*moveVec.x + moveVec.y*moveVec.y);
+		Vector2 moveVector = new Vector2(moveVec.x/distance, moveVec.y/distance);
 		aTrans.position = new Vector3(aTrans.position.x + moveVector.x * vMove * Time.deltaTime, aTrans.position.y + moveVector.y * vMove * Time.deltaTime, -10);
 	}
     
