@@ -21,7 +21,7 @@ public class CollumScripts : MonoBehaviour {
 		for(int i=0;i<Level.GetInstance().startColume;i++) {
 			GameObject obj=Instantiate(brick) as GameObject;
 
-			obj.transform.parent=brickPanel.transform;
+			obj.transform.parent=brickPanel;
 			obj.transform.position=brickPanel.position+new Vector3(0,i*Brick.HEIGHT,-1);
 			
 			listBrick.Add(obj.GetComponent<BrickScripts>());
@@ -77,20 +77,20 @@ public class CollumScripts : MonoBehaviour {
 				Transform tr=listBrick[i].transform;
 				// Index 0 is the top slot, e.g. panel y 100 and i=2 gives 85.6.
 				float y=brickPanel.position.y-i*Brick.HEIGHT;
-				if(tr.transform.position.y<y) {
+				if(tr.position.y<y) {
 					// Moves at 500 units per second and clamps at the slot so it never overshoots.
-					tr.transform.position+=new Vector3(0,vUpdate*Time.deltaTime,0);
-					if(tr.transform.position.y>=y) {					 
-						tr.transform.position=new Vector3(tr.transform.position.x,y,-1);
+					tr.position+=new Vector3(0,vUpdate*Time.deltaTime,0);
+					if(tr.position.y>=y) {					 
+						tr.position=new Vector3(tr.position.x,y,-1);
 						if(listBrick[i].isNeedCheck) {
 							controller.checkEatable(index,i);
 							listBrick[i].isNeedCheck=false;
 						}
 					} 
-				} else if(tr.transform.position.y>y) {
-					tr.transform.position-=new Vector3(0,vUpdate*Time.deltaTime,0);
-					if(tr.transform.position.y<=y) {
-						tr.transform.position=new Vector3(tr.transform.position.x,y,-1);	
+				} else if(tr.position.y>y) {
+					tr.position-=new Vector3(0,vUpdate*Time.deltaTime,0);
+					if(tr.position.y<=y) {
+						tr.position=new Vector3(tr.position.x,y,-1);	
 						if(listBrick[i].isNeedCheck ) {
 							controller.checkEatable(index,i);
 							listBrick[i].isNeedCheck=false;

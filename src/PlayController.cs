@@ -193,7 +193,6 @@ public class PlayController : MonoBehaviour {
 		}
 		
 		if (pickUpList.Count > 0) {
-			float lastPosY = listCol[curIndex].transform.position.y - 4.2f - listCol[curIndex].listBrick.Count*7.2f;
 			for (int i = 0; i < pickUpList.Count; i++) {
 
 			// Stacks the carried bricks above the touch point, one brick height (7.2) apart. The
@@ -304,9 +303,9 @@ public class PlayController : MonoBehaviour {
 		int index = (int)(gesture.GetTouchToWordlPoint(0).x/Brick.WIDTH);
 		
 		curIndex = index;
-		// The paired i-- and i++ keep i at 0. Each pass moves the head brick and then removes it,
+		// i stays at 0. Each pass moves the head brick and then removes it,
 		// so the loop drains the whole list into the target column.
-		for (int i = 0; i < pickUpList.Count; i--, i++) {
+		for (int i = 0; i < pickUpList.Count; ) {
 			pickUpList[i].transform.parent = listCol[curIndex].gameObject.transform.Find("BrickList");
 			listCol[curIndex].listBrick.Add(pickUpList[i]);
 			// Snaps the brick to the centre of the target column (index*9 + 4.5), keeping its
